@@ -1,0 +1,118 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+public class AICtrl : MonoBehaviour
+{
+    public Vector3 offsetPos = Vector3.zero;
+
+    public GameObject _fightUI0;
+    public GameObject _fightUI1;
+    public GameObject _fightUI2; 
+
+    
+    // Start is called before the first frame update
+    private string _myTag;
+    void Start()
+    {
+        _myTag = gameObject.tag;
+    }
+
+    void OnCollisionEnter(Collision other)
+    {
+        string theOtherTag = _myTag == "NPC_A" ? "NPC_B" : "NPC_A";
+        if (other.gameObject.CompareTag(theOtherTag))
+        {
+            StartCoroutine(Fight(1f, other.gameObject));
+        }
+    }
+
+    /// <summary>
+    /// Both colliding characters run this, each showing its own random sign and then reading the
+    /// rival's.
+    /// </summary>
+    IEnumerator Fight(float during, GameObject other)
+    {
+        var noRotation = Quaternion.Euler(Vector3.zero);
+        // Below 0.3 picks fightUI0, 0.3 to 0.6 fightUI1, otherwise fightUI2, so fightUI2 comes up
+        // 40% of the time.
+        float _random = Random.Range(0f, 1f);
+        GameObject _newFightUI = 
+            _random < 0.3f ? (_fightUI0) : (_random < 0.6f ? (_fightUI1) : (_fightUI2));
+        GameObject temp = 
+            Instantiate(_newFightUI, gameObject.transform.position + offsetPos,noRotation);
+        
+        // Parenting lets the rival find this sign as its first child.
+        temp.transform.SetParent(gameObject.transform);
+
+
+        // Gives the rival time to spawn its own sign. This assumes its first child is that sign.
+        yield return new WaitForSeconds(0.1f);
+
+        Transform otherUI = null;
+        while(otherUI == null){
+            otherUI = other.transform.GetChild(0);
+            yield return null;
+        }
+        // Names carry Instantiate's "(Clone)" suffix. 0 beats 2, 1 beats 0, 2 beats 1, and the
+        // loser is frozen. A draw freezes no one.
+        if(temp.name == "fightUI0(Clone)")
+        {
+           if(otherUI.name == "fightUI1(Clone)")
+           {
+                StartCoroutine(StopFunc(1f, gameObject));
+           }
+           if(otherUI.name == "fightUI2(Clone)")
+           {
+                StartCoroutine(StopFunc(1f, other));
+           }
+           
+        }
+        if(temp.name == "fightUI1(Clone)")
+        {
+            if(otherUI.name == "fightUI0(Clone)")
+           {
+                StartCoroutine(StopFunc(1f, other));
+           }
+           
+            if(otherUI.name == "fightUI2(Clone)")
+           {
+                StartCoroutine(StopFunc(1f, gameObject));
+           }
+           
+        }
+        if(temp.name == "fightUI2(Clone)")
+        {
+            if(otherUI.name == "fightUI0(Clone)")
+           {
+                StartCoroutine(StopFunc(1f, gameObject));
+           }
+           
+            if(otherUI.name == "fightUI1(Clone)")
+           {
+                StartCoroutine(StopFunc(1f, other));
+           }
+           
+        }
+        
+        // The sign stays up for during seconds after the result.
+        yield return new WaitForSeconds(during);
+        Destroy(temp);
+    }
+
+    /// <summary>
+    /// Freezes horizontal movement only, so Y stays free.
+    /// </summary>
+    IEnumerator StopFunc(float during, GameObject target)
+    {
+        var ridigbody = target.GetComponent<Rigidbody>();
+        ridigbody.constraints |= RigidbodyConstraints.FreezePositionX;
+        ridigbody.constraints |= RigidbodyConstraints.FreezePositionZ;
+
+        yield return new WaitForSeconds(during);
+
+        // XOR clears the two bits set above.
+        ridigbody.constraints ^= RigidbodyConstraints.FreezePositionX;
+        ridigbody.constraints ^= RigidbodyConstraints.FreezePositionZ;
+    }
+}
