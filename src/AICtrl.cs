@@ -111,8 +111,8 @@ public class AICtrl : MonoBehaviour
 
         yield return new WaitForSeconds(during);
 
-        // XOR clears the two bits set above.
-        ridigbody.constraints ^= RigidbodyConstraints.FreezePositionX;
-        ridigbody.constraints ^= RigidbodyConstraints.FreezePositionZ;
+        // Clears the two bits set above.
+        ridigbody.constraints &= ~RigidbodyConstraints.FreezePositionX;
+        ridigbody.constraints &= ~RigidbodyConstraints.FreezePositionZ;
     }
 }

@@ -28,13 +28,13 @@ public class BlockChange : MonoBehaviour
         if(isPlayer)
         {
             // A team 1 character switches to team 0 (tag NPC_B) once Time.time passes 62.5 s. A
-            // team 0 character switches to team 1 (NPC_A) once it passes 52.5 s.
+            // team 0 character switches to team 1 (NPC_A) between 52.5 s and 62.5 s.
             if(Time.time > 62.5f && value == 1)
             {
                 value = 0;
                 gameObject.tag = "NPC_B";
             }
-            else if(Time.time > 52.5f && value == 0)
+            else if(Time.time > 52.5f && Time.time <= 62.5f && value == 0)
             {
                 value = 1;
                 gameObject.tag = "NPC_A";

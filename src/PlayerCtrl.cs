@@ -173,9 +173,8 @@ public class PlayerCtrl : MonoBehaviour
 
         yield return new WaitForSeconds(during);
 
-        // XOR toggles the flags back, so it only restores them correctly when they were clear
-        // before; two overlapping freezes on one body would cancel each other.
-        temp.constraints ^= RigidbodyConstraints.FreezePositionX;
-        temp.constraints ^= RigidbodyConstraints.FreezePositionZ;
+        // Clears the two bits, so both sides of a bout freezing the same loser free it again.
+        temp.constraints &= ~RigidbodyConstraints.FreezePositionX;
+        temp.constraints &= ~RigidbodyConstraints.FreezePositionZ;
     }
 }
