@@ -60,12 +60,14 @@ namespace UnityEngine
             Physics();
             foreach (var behaviour in behaviours)
                 Send(behaviour, "Update");
-            foreach (var routine in Routines.ToList())
+            // The newest routine resumes first, so of several that write one value the oldest
+            // writes last; routines started meanwhile wait for the next frame.
+            for (int i = Routines.Count - 1; i >= 0; i--)
             {
-                if (!routine.owner.gameObject.inScene)
-                    Routines.Remove(routine);
-                else if (routine.lastFrame < _frame && Time.time >= routine.wakeAt - Epsilon && !Advance(routine))
-                    Routines.Remove(routine);
+                var routine = Routines[i];
+                if (!routine.owner.gameObject.inScene
+                    || routine.lastFrame < _frame && Time.time >= routine.wakeAt - Epsilon && !Advance(routine))
+                    Routines.RemoveAt(i);
             }
             _frame++;
             Time.time = _frame * FrameTime;

@@ -1,6 +1,8 @@
 using System.Collections.Generic;
 using System.Linq;
+using TMPro;
 using UnityEngine;
+using UnityEngine.Rendering.PostProcessing;
 using UnityEngine.UI;
 using Xunit;
 
@@ -23,6 +25,17 @@ public class GameTests
     }
 
     private static Material Bar(string name) => GameObject.Find(name).GetComponent<Image>().material;
+
+    private static float Alpha(string text) => GameObject.Find(text).GetComponent<TextMeshProUGUI>().color.a;
+
+    private static float MaskAlpha() => GameObject.Find("Mask").GetComponent<Image>().color.a;
+
+    private static void Hold(KeyCode key, float seconds)
+    {
+        Input.held.Clear();
+        Input.held.Add(key);
+        Engine.Run(seconds);
+    }
 
     [Fact]
     public void FieldSetupLaysTwoGridsSharingColumnZeroAndSetsTheBars()
@@ -119,5 +132,137 @@ public class GameTests
         Assert.Equal((0, "NPC_B"), (team.value, player.tag));
         Engine.Run(0.02f);
         Assert.Equal((0, "NPC_B"), (team.value, player.tag));
+    }
+
+    [Fact]
+    public void TiltHoldsTheTenNpcsAtThirtyDegreesOnX()
+    {
+        Engine.Run(0.1f);
+
+        foreach (var npc in new[] { "NPC_A", "NPC_B" }.SelectMany(team => Enumerable.Range(0, 5).Select(i => team + i)))
+            Assert.Equal(new Vector3(30, 0, 0), GameObject.Find(npc).transform.rotation.eulerAngles);
+    }
+
+    [Fact]
+    public void WalkMovesThePlayerWithWasdFlipsTheSpriteAndHops()
+    {
+        var player = GameObject.Find("Player").transform;
+        var sprite = player.gameObject.GetComponent<SpriteRenderer>();
+
+        Hold(KeyCode.D, 0.5f);
+        Assert.True(player.position.y > 0.6f);
+        Hold(KeyCode.D, 0.5f);
+        Assert.Equal(-7, player.position.x, 3);
+        Assert.True(sprite.flipX);
+        Hold(KeyCode.A, 1);
+        Assert.Equal(-10, player.position.x, 3);
+        Assert.False(sprite.flipX);
+        Hold(KeyCode.W, 1);
+        Assert.Equal(48, player.position.z, 3);
+        Hold(KeyCode.S, 1);
+        Assert.Equal(45, player.position.z, 3);
+
+        Input.held.Clear();
+        Engine.Run(2);
+        Assert.Equal(0.5f, player.position.y, 3);
+    }
+
+    [Fact]
+    public void CircleStaysUnderThePlayerAtItsOwnHeight()
+    {
+        Hold(KeyCode.D, 0.5f);
+        Hold(KeyCode.W, 0.5f);
+
+        var player = GameObject.Find("Player").transform.position;
+        Assert.Equal(new Vector3(player.x, 0.01f, player.z), GameObject.Find("Circle").transform.position);
+    }
+
+    [Fact]
+    public void NpcFacingFlipsTheSpriteOfAnNpcMovingLeft()
+    {
+        var movingLeft = GameObject.Find("NPC_A0").GetComponent<SpriteRenderer>();
+        var movingRight = GameObject.Find("NPC_B0").GetComponent<SpriteRenderer>();
+        movingRight.flipX = true;
+
+        Engine.Run(0.04f);
+        Assert.True(movingLeft.flipX);
+        Assert.False(movingRight.flipX);
+    }
+
+    [Fact]
+    public void PaintingFadesOneTileToTheTeamValueAndMovesBothBars()
+    {
+        float Column0(float z) => Children("PlaneA").Single(t => t.position.x == 0 && t.position.z == z).gameObject.GetComponent<Renderer>().material.GetFloat("_Value");
+
+        // Over field B, whose tiles already hold team 0's value.
+        Hold(KeyCode.D, 1);
+        Assert.Equal((0.5f, 0.5f), (Bar("StatusBarA").GetFloat("_Value"), Bar("StatusBarB").GetFloat("_Value")));
+
+        // Onto the field A tile in column 0, row 5.
+        Hold(KeyCode.D, 1);
+        Assert.InRange(Column0(50), 0.01f, 0.99f);
+        Input.held.Clear();
+        Engine.Run(0.5f);
+        Assert.Equal(0, Column0(50));
+        Assert.Equal(1, Column0(60));
+        Assert.Equal(0.495f, Bar("StatusBarA").GetFloat("_Value"), 4);
+        Assert.Equal(0.495f, Bar("StatusBarB").GetFloat("_Value"), 4);
+
+        GameObject.Find("NPC_A0").transform.position = new Vector3(-60, 0.5f, 20);
+        Engine.Run(0.02f);
+        Assert.Equal(0.5f, Bar("StatusBarA").GetFloat("_Value"), 4);
+        Assert.Equal(0.5f, Bar("StatusBarB").GetFloat("_Value"), 4);
+    }
+
+    [Fact]
+    public void WinShowsItsTextThenFadesToBlackAndQuits()
+    {
+        Engine.Run(0.02f);
+        Bar("StatusBarA").SetFloat("_Value", 0.8f);
+
+        Assert.True(Engine.Run(1.1f));
+        Assert.Equal(1, Alpha("Win"));
+        Assert.False(Engine.Run(1.2f));
+        // EndW starts anew each frame that bar A stays over 0.75, and each one that ends starts
+        // the end routine's fade again, so the mask has only begun to darken when the game quits.
+        Assert.True(MaskAlpha() > 0);
+    }
+
+    [Fact]
+    public void BubblesRiseOverAMemberOfEachTeamAndGoAfterFading()
+    {
+        var npcs = new[] { "NPC_A", "NPC_B" }.SelectMany(team => Enumerable.Range(0, 5).Select(i => GameObject.Find(team + i))).ToList();
+
+        Engine.Run(0.6f);
+        var bubbles = Children("Talk");
+        Assert.Equal(2, bubbles.Count);
+        var over = bubbles.Select(b => npcs.Single(n => n.transform.position + new Vector3(0, 10, 0) == b.position).tag);
+        Assert.Equal(new[] { "NPC_A", "NPC_B" }, over);
+        Assert.All(bubbles, b => Assert.InRange(b.gameObject.GetComponent<TextMeshProUGUI>().color.a, 0.01f, 0.99f));
+
+        Engine.Run(5);
+        Assert.All(bubbles, b => Assert.Null(b.parent));
+    }
+
+    [Fact]
+    public void NarrationFollowsTheClockAndQuitsAfterSeventySeconds()
+    {
+        var vignette = GameObject.Find("Main Camera").GetComponent<PostProcessVolume>().profile.GetSetting<Vignette>().intensity;
+
+        Engine.Run(1.5f);
+        Assert.Equal((1, 1), (vignette.value, Alpha("Text0")));
+        Engine.Run(2);
+        Assert.Equal((0, 0), (vignette.value, Alpha("Text0")));
+        Engine.Run(1.6f);
+        Assert.Equal((1, 1), (Alpha("Think0"), MaskAlpha()));
+        Engine.Run(1.4f);
+        Assert.Equal((0, 0), (Alpha("Think0"), MaskAlpha()));
+        Engine.Run(14);
+        Assert.True(Alpha("Text1") > 0);
+        Engine.Run(25);
+        var red = Bar("StatusBar2").GetColor("_Color0");
+        Assert.Equal((0.85f, 0f, 0f), (red.r, red.g, red.b));
+        Assert.True(Engine.Run(24.5f));
+        Assert.False(Engine.Run(1.5f));
     }
 }
