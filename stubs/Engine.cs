@@ -136,6 +136,7 @@ namespace UnityEngine
         {
             var colliders = objects.SelectMany(o => o.components.OfType<BoxCollider>()).ToList();
             var bodies = objects.Select(o => o.GetComponent<Rigidbody>()).Where(b => b != null).ToList();
+            var floors = colliders.Where(c => !c.isTrigger && c.gameObject.GetComponent<Rigidbody>() == null).ToList();
             foreach (var body in bodies)
             {
                 if (body.useGravity)
@@ -145,7 +146,7 @@ namespace UnityEngine
                 var box = body.gameObject.GetComponent<BoxCollider>();
                 if (box == null)
                     continue;
-                foreach (var floor in colliders.Where(c => !c.isTrigger && c.gameObject.GetComponent<Rigidbody>() == null && Touch(box, c)))
+                foreach (var floor in floors.Where(c => Touch(box, c)))
                 {
                     float top = floor.transform.position.y + Size(floor).y / 2;
                     var position = body.transform.position;
