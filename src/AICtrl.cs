@@ -42,16 +42,17 @@ public class AICtrl : MonoBehaviour
         GameObject temp = 
             Instantiate(_newFightUI, gameObject.transform.position + offsetPos,noRotation);
         
-        // Parenting lets the rival find this sign as its first child.
+        // Parenting lets the rival find this sign as its newest child.
         temp.transform.SetParent(gameObject.transform);
 
 
-        // Gives the rival time to spawn its own sign. This assumes its first child is that sign.
+        // Gives the rival time to spawn its own sign, its newest child; older signs may still be up.
         yield return new WaitForSeconds(0.1f);
 
         Transform otherUI = null;
         while(otherUI == null){
-            otherUI = other.transform.GetChild(0);
+            if(other.transform.childCount > 0)
+                otherUI = other.transform.GetChild(other.transform.childCount - 1);
             yield return null;
         }
         // Names carry Instantiate's "(Clone)" suffix. 0 beats 2, 1 beats 0, 2 beats 1, and the

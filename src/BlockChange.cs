@@ -15,6 +15,7 @@ public class BlockChange : MonoBehaviour
     private UIChange _myFunc;
     private Image _myMaterialA;
     private Image _myMaterialB;
+    private bool _isEnd;
     void Start()
     {
         _myFunc = GameObject.Find("Main Camera").GetComponent<UIChange>();
@@ -42,8 +43,9 @@ public class BlockChange : MonoBehaviour
 
             if(value == 0)
             {
-                if(_myMaterialA.material.GetFloat("_Value") > 0.75f)
+                if(!_isEnd && _myMaterialA.material.GetFloat("_Value") > 0.75f)
                 {
+                    _isEnd = true;
                     StartCoroutine(EndW(1f));
                 }
             }

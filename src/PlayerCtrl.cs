@@ -79,8 +79,9 @@ public class PlayerCtrl : MonoBehaviour
     {
         _counter = 0;
 
-        // Any tag other than NPC_A is treated as group B, so the opposing tag is NPC_A.
-        string otherTag = (_myTag == "NPC_A") ? "NPC_B" : "NPC_A";
+        // Any tag other than NPC_A is treated as group B, so the opposing tag is NPC_A. The tag is
+        // read now, as the team switch changes it.
+        string otherTag = (gameObject.tag == "NPC_A") ? "NPC_B" : "NPC_A";
 
         if (other.gameObject.CompareTag(otherTag))
         {
@@ -100,17 +101,17 @@ public class PlayerCtrl : MonoBehaviour
 
         temp.transform.SetParent(gameObject.transform);
         
-        // The wait lets the other side's own collision handler spawn its sign as child 0 before it
-        // is read.
+        // The wait lets the other side's own collision handler spawn its sign, its newest child,
+        // before it is read.
         yield return new WaitForSeconds(0.1f);
 
         Transform otherUI = null;
 
         while (otherUI == null)
         {
-            // GetChild throws when there are no children instead of returning null, so this loop
-            // cannot wait for a missing child.
-            otherUI = other.transform.GetChild(0);
+            // GetChild throws when there are no children, so the loop waits for the first one.
+            if (other.transform.childCount > 0)
+                otherUI = other.transform.GetChild(other.transform.childCount - 1);
             
             yield return null;
         }

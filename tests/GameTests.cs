@@ -116,6 +116,19 @@ public class GameTests
         Engine.Run(1.5f);
         Assert.Equal(RigidbodyConstraints.None, npcB.GetComponent<Rigidbody>().constraints);
         Assert.True(npcB.transform.position.x > frozenX);
+
+        // NPC_B0 wins with sign 0 and, that sign still up, meets NPC_A1 with sign 2: NPC_A1 reads
+        // the new sign and loses, as NPC_B0 finds.
+        var npcA1 = GameObject.Find("NPC_A1");
+        PointSigns(npcA.GetComponent<AICtrl>(), 2);
+        PointSigns(npcA1.GetComponent<AICtrl>(), 1);
+        npcA.transform.position = npcB.transform.position + new Vector3(1, 0, 0);
+        npcA1.transform.position = npcB.transform.position + new Vector3(2.5f, 0, 0);
+        Engine.Run(0.02f);
+        PointSigns(npcB.GetComponent<AICtrl>(), 2);
+        Engine.Run(0.8f);
+        Assert.Equal(RigidbodyConstraints.None, npcB.GetComponent<Rigidbody>().constraints);
+        Assert.Equal(Frozen, npcA1.GetComponent<Rigidbody>().constraints);
     }
 
     [Fact]
@@ -128,7 +141,17 @@ public class GameTests
         Assert.Equal((0, "NPC_B"), (team.value, player.tag));
         Engine.Run(1);
         Assert.Equal((1, "NPC_A"), (team.value, player.tag));
-        Engine.Run(10);
+
+        // On team 1 the player answers a bout with an NPC_B, and its sign 0 beats the NPC's 2.
+        var rival = GameObject.Find("NPC_B0");
+        PointSigns(player.GetComponent<PlayerCtrl>(), 0);
+        PointSigns(rival.GetComponent<AICtrl>(), 2);
+        rival.transform.position = player.transform.position + new Vector3(0, 0, 1);
+        Engine.Run(0.5f);
+        Assert.Equal(1, player.transform.childCount);
+        Assert.Equal(Frozen, rival.GetComponent<Rigidbody>().constraints);
+
+        Engine.Run(9.5f);
         Assert.Equal((0, "NPC_B"), (team.value, player.tag));
         Engine.Run(0.02f);
         Assert.Equal((0, "NPC_B"), (team.value, player.tag));
@@ -223,9 +246,7 @@ public class GameTests
         Assert.True(Engine.Run(1.1f));
         Assert.Equal(1, Alpha("Win"));
         Assert.False(Engine.Run(1.2f));
-        // EndW starts anew each frame that bar A stays over 0.75, and each one that ends starts
-        // the end routine's fade again, so the mask has only begun to darken when the game quits.
-        Assert.True(MaskAlpha() > 0);
+        Assert.Equal(1, MaskAlpha(), 3);
     }
 
     [Fact]
