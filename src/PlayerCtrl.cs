@@ -21,12 +21,9 @@ public class PlayerCtrl : MonoBehaviour
     public GameObject _fightUI1;
     public GameObject _fightUI2;
 
-    private string _myTag;
-
     // Start is called before the first frame update
     private void Start()
     {
-        _myTag = gameObject.tag;
         _playerRigidbody = gameObject.GetComponent<Rigidbody>();
         _playerRenderer  = gameObject.GetComponent<SpriteRenderer>();
     }
