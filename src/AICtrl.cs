@@ -106,14 +106,14 @@ public class AICtrl : MonoBehaviour
     /// </summary>
     IEnumerator StopFunc(float during, GameObject target)
     {
-        var ridigbody = target.GetComponent<Rigidbody>();
-        ridigbody.constraints |= RigidbodyConstraints.FreezePositionX;
-        ridigbody.constraints |= RigidbodyConstraints.FreezePositionZ;
+        var targetRigidbody = target.GetComponent<Rigidbody>();
+        targetRigidbody.constraints |= RigidbodyConstraints.FreezePositionX;
+        targetRigidbody.constraints |= RigidbodyConstraints.FreezePositionZ;
 
         yield return new WaitForSeconds(during);
 
         // Clears the two bits set above.
-        ridigbody.constraints &= ~RigidbodyConstraints.FreezePositionX;
-        ridigbody.constraints &= ~RigidbodyConstraints.FreezePositionZ;
+        targetRigidbody.constraints &= ~RigidbodyConstraints.FreezePositionX;
+        targetRigidbody.constraints &= ~RigidbodyConstraints.FreezePositionZ;
     }
 }

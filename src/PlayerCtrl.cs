@@ -164,15 +164,15 @@ public class PlayerCtrl : MonoBehaviour
     /// </summary>
     private IEnumerator StopFunc(float during, GameObject target)
     {
-        Rigidbody temp = target.GetComponent<Rigidbody>();
+        Rigidbody targetRigidbody = target.GetComponent<Rigidbody>();
 
-        temp.constraints |= RigidbodyConstraints.FreezePositionX;
-        temp.constraints |= RigidbodyConstraints.FreezePositionZ;
+        targetRigidbody.constraints |= RigidbodyConstraints.FreezePositionX;
+        targetRigidbody.constraints |= RigidbodyConstraints.FreezePositionZ;
 
         yield return new WaitForSeconds(during);
 
         // Clears the two bits, so both sides of a bout freezing the same loser free it again.
-        temp.constraints &= ~RigidbodyConstraints.FreezePositionX;
-        temp.constraints &= ~RigidbodyConstraints.FreezePositionZ;
+        targetRigidbody.constraints &= ~RigidbodyConstraints.FreezePositionX;
+        targetRigidbody.constraints &= ~RigidbodyConstraints.FreezePositionZ;
     }
 }
