@@ -55,7 +55,7 @@ public class PlayerCtrl : MonoBehaviour
             {
                 // The sprite is flipped when moving right, which implies the art faces left by
                 // default; the flip keeps its last state when moving only in Z.
-                _playerRenderer.flipX = moveVector.x > 0 ? true : false;
+                _playerRenderer.flipX = moveVector.x > 0;
             }
 
             // Diagonal input is not normalised, so diagonal speed is about 1.41 times the set
@@ -114,8 +114,8 @@ public class PlayerCtrl : MonoBehaviour
         }
 
         // The matching relies on Unity's "(Clone)" suffix on instantiated prefab names; sign 0
-        // beats 1... no, 0 loses to 1 and beats 2; 1 beats 0 and loses to 2; 2 loses to 0 and
-        // beats 1; equal signs freeze nobody.
+        // loses to 1 and beats 2; 1 beats 0 and loses to 2; 2 loses to 0 and beats 1; equal signs
+        // freeze nobody.
         if (temp.name == "fightUI0(Clone)")
         {
             if (otherUI.name == "fightUI1(Clone)")
@@ -124,7 +124,7 @@ public class PlayerCtrl : MonoBehaviour
             }
             else if (otherUI.name == "fightUI2(Clone)")
             {
-                StartCoroutine(StopFunc(1f, other.gameObject));
+                StartCoroutine(StopFunc(1f, other));
             }
         }
 
@@ -132,7 +132,7 @@ public class PlayerCtrl : MonoBehaviour
         {
             if (otherUI.name == "fightUI0(Clone)")
             {
-                StartCoroutine(StopFunc(1f, other.gameObject));
+                StartCoroutine(StopFunc(1f, other));
             }
             else if (otherUI.name == "fightUI2(Clone)")
             {
@@ -149,7 +149,7 @@ public class PlayerCtrl : MonoBehaviour
             }
             else if (otherUI.name == "fightUI1(Clone)")
             {
-                StartCoroutine(StopFunc(1f, other.gameObject));
+                StartCoroutine(StopFunc(1f, other));
             }
         }
 

@@ -24,7 +24,7 @@ public class Test : BehaviorDesigner.Runtime.Tasks.Conditional
         if (_aiRigidbody.velocity.x != 0)
         {
             // Faces the opposite way from the player rule: flipped when moving left.
-            _aiRenderer.flipX = _aiRigidbody.velocity.x < 0 ? true : false;
+            _aiRenderer.flipX = _aiRigidbody.velocity.x < 0;
         }
     }
 

@@ -132,7 +132,6 @@ namespace UnityEngine
             Engine.objects.Add(this);
         }
 
-        public GameObject gameObject => this;
 
         public T GetComponent<T>() => components.OfType<T>().FirstOrDefault();
 
