@@ -6,21 +6,21 @@ using UnityEngine.UI;
 
 public class BlockChange : MonoBehaviour
 {
-    // Start is called before the first frame update
-    public int value;
     /// <summary>
     /// value holds the team, 0 or 1. Team 0 paints bar A down and team 1 paints bar B up.
     /// </summary>
+    public int value;
     public bool isPlayer;
-    private UIChange _myFunc;
-    private Image _myMaterialA;
-    private Image _myMaterialB;
+    private UIChange _uiChange;
+    private Image _statusBarA;
+    private Image _statusBarB;
     private bool _isEnd;
+    // Start is called before the first frame update
     void Start()
     {
-        _myFunc = GameObject.Find("Main Camera").GetComponent<UIChange>();
-        _myMaterialA = GameObject.Find("StatusBarA").GetComponent<Image>();
-        _myMaterialB = GameObject.Find("StatusBarB").GetComponent<Image>();
+        _uiChange = GameObject.Find("Main Camera").GetComponent<UIChange>();
+        _statusBarA = GameObject.Find("StatusBarA").GetComponent<Image>();
+        _statusBarB = GameObject.Find("StatusBarB").GetComponent<Image>();
     }
 
     // Update is called once per frame
@@ -43,7 +43,7 @@ public class BlockChange : MonoBehaviour
 
             if(value == 0)
             {
-                if(!_isEnd && _myMaterialA.material.GetFloat("_Value") > 0.75f)
+                if(!_isEnd && _statusBarA.material.GetFloat("_Value") > 0.75f)
                 {
                     _isEnd = true;
                     StartCoroutine(EndW(1f));
@@ -64,13 +64,13 @@ public class BlockChange : MonoBehaviour
             Image _changeUI = null;
             if(value < 0.1f)  
             {
-                _getUI = _myMaterialA;
-                _changeUI = _myMaterialB;
+                _getUI = _statusBarA;
+                _changeUI = _statusBarB;
             }
             else if(value > 0.9f)   
             {
-                _getUI = _myMaterialB;
-                _changeUI = _myMaterialA;
+                _getUI = _statusBarB;
+                _changeUI = _statusBarA;
             }
             
             var lastFloat = _getUI.material.GetFloat("_Value");
@@ -121,6 +121,6 @@ public class BlockChange : MonoBehaviour
             target.color = new Color(0.75f, 0.75f, 0.75f, data);
             yield return null;
         }
-        StartCoroutine(_myFunc.TheEnd(1f));
+        StartCoroutine(_uiChange.TheEnd(1f));
     }
 }
