@@ -89,19 +89,19 @@ public class BlockChange : MonoBehaviour
     {
         // Renderer.material gives this tile its own instance, so only this tile recolours.
         Material blockMaterial = blockRenderer.material;
-        float value0 = blockMaterial.GetFloat("_Value");
+        float startValue = blockMaterial.GetFloat("_Value");
         // The target is captured now, so a team switch mid-fade does not change it.
-        float value1 = value;
+        float targetValue = value;
         float initTime = 0.0f;
         float during = 0.5f;
         while (initTime < during)
         {
             initTime += Time.deltaTime;
-            var lerpData = Mathf.Lerp(value0, value1, initTime/during);
+            var lerpData = Mathf.Lerp(startValue, targetValue, initTime/during);
             blockMaterial.SetFloat("_Value", lerpData);
             yield return null;
         }
-        blockMaterial.SetFloat("_Value", value1);
+        blockMaterial.SetFloat("_Value", targetValue);
         yield return null;
     }
 
@@ -117,8 +117,8 @@ public class BlockChange : MonoBehaviour
         while (initTime < during)
         {
             initTime += Time.deltaTime;
-            var data = Mathf.Lerp(0, 1f, initTime/during);
-            target.color = new Color(0.75f, 0.75f, 0.75f, data);
+            var alpha = Mathf.Lerp(0, 1f, initTime/during);
+            target.color = new Color(0.75f, 0.75f, 0.75f, alpha);
             yield return null;
         }
         StartCoroutine(_uiChange.TheEnd(1f));

@@ -174,7 +174,7 @@ public class FunnyCtrl : MonoBehaviour
         newTalk.transform.SetParent(parentUI.transform);
         newTalk.transform.localScale = new Vector3(1, 1, 1);
 
-        TextMeshProUGUI temp = newTalk.GetComponent<TextMeshProUGUI>();
+        TextMeshProUGUI talkText = newTalk.GetComponent<TextMeshProUGUI>();
 
         Vector3 offsetPos = new Vector3(0, offsetY, 0);
 
@@ -186,16 +186,16 @@ public class FunnyCtrl : MonoBehaviour
 
             // initTime can overshoot the duration by one frame, and Mathf.Lerp clamps the
             // fraction, so alpha never exceeds 1.
-            float temp0 = Mathf.Lerp(0, 1, initTime / during);
+            float alpha = Mathf.Lerp(0, 1, initTime / during);
 
-            temp.color = new Color(0.75f, 0.75f, 0.75f, temp0);
+            talkText.color = new Color(0.75f, 0.75f, 0.75f, alpha);
             
             newTalk.transform.position = targetOBJ.transform.position + offsetPos;
 
             yield return null;
         }
 
-        temp.color = new Color(0.75f, 0.75f, 0.75f, 1);
+        talkText.color = new Color(0.75f, 0.75f, 0.75f, 1);
 
         yield return new WaitForSeconds(during);
 
@@ -205,9 +205,9 @@ public class FunnyCtrl : MonoBehaviour
         {
             initTime -= Time.deltaTime;
 
-            float temp0 = Mathf.Lerp(0, 1, initTime / during);
+            float alpha = Mathf.Lerp(0, 1, initTime / during);
 
-            temp.color = new Color(0.75f, 0.75f, 0.75f, temp0);
+            talkText.color = new Color(0.75f, 0.75f, 0.75f, alpha);
 
             yield return null;
         }

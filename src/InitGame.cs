@@ -29,9 +29,9 @@ public class InitGame : MonoBehaviour
         GameObject.Find("StatusBarA").GetComponent<Image>().material.SetFloat("_Value", 0.5f);
         GameObject.Find("StatusBarB").GetComponent<Image>().material.SetFloat("_Value", 0.5f);
 
-        Image temp0 = GameObject.Find("StatusBar2").GetComponent<Image>();
-        temp0.material.SetColor("_Color0", new Color(0.7f, 0.7f, 0.7f));
-        temp0.material.SetColor("_Color1", new Color(0.7f, 0.7f, 0.7f));
+        Image statusBar2 = GameObject.Find("StatusBar2").GetComponent<Image>();
+        statusBar2.material.SetColor("_Color0", new Color(0.7f, 0.7f, 0.7f));
+        statusBar2.material.SetColor("_Color1", new Color(0.7f, 0.7f, 0.7f));
 
         _myOBJ = new GameObject[10];
 

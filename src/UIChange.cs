@@ -12,7 +12,7 @@ using UnityEngine.Rendering.PostProcessing;
 public class UIChange : MonoBehaviour
 {
     private PostProcessVolume _postVolume;
-    private FloatParameter _value0;
+    private FloatParameter _vignetteIntensity;
 
     private GameObject[] _myTexts;
     private GameObject[] _myThinks;
@@ -26,11 +26,11 @@ public class UIChange : MonoBehaviour
     {
         _postVolume = gameObject.GetComponent<PostProcessVolume>();
 
-        Vignette temp0 = _postVolume.profile.GetSetting<Vignette>();
+        Vignette vignette = _postVolume.profile.GetSetting<Vignette>();
         
         // The reference is the profile's live parameter, so writing its value changes the vignette
         // on screen.
-        _value0 = temp0.intensity;
+        _vignetteIntensity = vignette.intensity;
 
         _myTexts = new GameObject[4];
 
@@ -151,14 +151,14 @@ public class UIChange : MonoBehaviour
 
     private void Mid()
     {
-        Image temp0 = GameObject.Find("StatusBar2").GetComponent<Image>();
-        temp0.material.SetColor("_Color0", new Color(0.85f, 0, 0));
-        temp0.material.SetColor("_Color1", new Color(0.85f, 0, 0));
+        Image statusBar2 = GameObject.Find("StatusBar2").GetComponent<Image>();
+        statusBar2.material.SetColor("_Color0", new Color(0.85f, 0, 0));
+        statusBar2.material.SetColor("_Color1", new Color(0.85f, 0, 0));
     }
 
     public IEnumerator TheEnd(float during)
     {
-        Image temp0 = _myMask.GetComponent<Image>();
+        Image maskImage = _myMask.GetComponent<Image>();
 
         float initTime = 0;
 
@@ -166,9 +166,9 @@ public class UIChange : MonoBehaviour
         {
             initTime += Time.deltaTime;
 
-            float temp1 = Mathf.Lerp(0, 1, initTime / during);
+            float alpha = Mathf.Lerp(0, 1, initTime / during);
 
-            temp0.color = new Color(0, 0, 0, temp1);
+            maskImage.color = new Color(0, 0, 0, alpha);
 
             yield return null;
         }
@@ -191,12 +191,12 @@ public class UIChange : MonoBehaviour
         {
             initTime += Time.deltaTime;
 
-            _value0.value = Mathf.Lerp(0, 1, initTime / during);
+            _vignetteIntensity.value = Mathf.Lerp(0, 1, initTime / during);
 
             yield return null;
         }
 
-        _value0.value = 1;
+        _vignetteIntensity.value = 1;
 
         yield return new WaitForSeconds(during);
 
@@ -204,12 +204,12 @@ public class UIChange : MonoBehaviour
         {
             initTime -= Time.deltaTime;
 
-            _value0.value = Mathf.Lerp(0, 1, initTime / during);
+            _vignetteIntensity.value = Mathf.Lerp(0, 1, initTime / during);
 
             yield return null;
         }
 
-        _value0.value = 0;
+        _vignetteIntensity.value = 0;
 
         yield return null;
     }
@@ -224,9 +224,9 @@ public class UIChange : MonoBehaviour
         {
             initTime += Time.deltaTime;
 
-            float temp0 = Mathf.Lerp(0, 1, initTime / during);
+            float alpha = Mathf.Lerp(0, 1, initTime / during);
 
-            target.color = new Color(0.75f, 0.75f, 0.75f, temp0);
+            target.color = new Color(0.75f, 0.75f, 0.75f, alpha);
 
             yield return null;
         }
@@ -239,9 +239,9 @@ public class UIChange : MonoBehaviour
         {
             initTime -= Time.deltaTime;
 
-            float temp0 = Mathf.Lerp(0, 1, initTime / during);
+            float alpha = Mathf.Lerp(0, 1, initTime / during);
 
-            target.color = new Color(0.75f, 0.75f, 0.75f, temp0);
+            target.color = new Color(0.75f, 0.75f, 0.75f, alpha);
 
             yield return null;
         }
