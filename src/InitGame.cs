@@ -72,11 +72,11 @@ public class InitGame : MonoBehaviour
                 // block sits on each of the ten cells there.
                 if (!(i == 0 && j < 5))
                 {
-                    GameObject cache = Instantiate(blockA, Vector3.zero + myPosA + offsetY + offsetZ, myEuler);
-                    cache.transform.parent = modelA.transform;
-                    cache.tag = "Block";
+                    GameObject block = Instantiate(blockA, myPosA + offsetY + offsetZ, myEuler);
+                    block.transform.parent = modelA.transform;
+                    block.tag = "Block";
 
-                    BoxCollider boxCollider = cache.AddComponent<BoxCollider>();
+                    BoxCollider boxCollider = block.AddComponent<BoxCollider>();
                     // The collider size is in local units, so its world size also depends on the
                     // block prefab scale.
                     boxCollider.size = new Vector3(OffsetZ, OffsetZ, OffsetZ);
@@ -85,11 +85,11 @@ public class InitGame : MonoBehaviour
 
                 if (!(i == 0 && j >= 5))
                 {
-                    GameObject cache = Instantiate(blockB, Vector3.zero + myPosB + offsetY + offsetZ, myEuler);
-                    cache.transform.parent = modelB.transform;
-                    cache.tag = "Block";
+                    GameObject block = Instantiate(blockB, myPosB + offsetY + offsetZ, myEuler);
+                    block.transform.parent = modelB.transform;
+                    block.tag = "Block";
 
-                    BoxCollider boxCollider = cache.AddComponent<BoxCollider>();
+                    BoxCollider boxCollider = block.AddComponent<BoxCollider>();
                     boxCollider.size = new Vector3(OffsetZ, OffsetZ, OffsetZ);
                     boxCollider.isTrigger = true;
                 }
