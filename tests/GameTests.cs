@@ -9,7 +9,7 @@ using Xunit;
 // The engine's state is static, so the tests run one at a time.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-/// <summary>One test a job, each on a newly built scene driven by the engine loop.</summary>
+/// <summary>One test per feature, each on a newly built scene driven by the engine loop.</summary>
 public class GameTests
 {
     public GameTests()
