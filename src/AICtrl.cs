@@ -11,8 +11,8 @@ public class AICtrl : MonoBehaviour
     public GameObject _fightUI2; 
 
     
-    // Start is called before the first frame update
     private string _myTag;
+    // Start is called before the first frame update
     void Start()
     {
         _myTag = gameObject.tag;
