@@ -132,7 +132,6 @@ namespace UnityEngine
             Engine.objects.Add(this);
         }
 
-
         public T GetComponent<T>() => components.OfType<T>().FirstOrDefault();
 
         public T AddComponent<T>() where T : Component, new()
